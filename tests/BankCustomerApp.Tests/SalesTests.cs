@@ -1,0 +1,109 @@
+using System;
+using System.Data;
+using System.Data.SqlClient;
+using System.Diagnostics;
+using System.Globalization;
+using System.IO;
+using System.Threading;
+using System.Windows.Forms;
+using BusinessTier;
+using DataAccessTier;
+using Xunit;
+
+namespace BankCustomerApp.Tests
+{
+	/// <summary>
+	/// Runs against the Sales database of db/Sales.sql, served by the stand-in that test.sh starts.
+	/// </summary>
+	public class SalesTests
+	{
+		const string Schema = "Becker, Tom|Khan, Aisha|Lopez, Maria|O'Brien, Sean|Smith, Anna|Smith, James";
+
+		[Fact]
+		public void StartOpensTheWindowAndTracesToAppLog()
+		{
+			string dir = AppDomain.CurrentDomain.BaseDirectory;
+			string log = Path.Combine(dir, "AppLog.txt");
+			File.Delete(log);
+			using (Process app = Process.Start("mono", "\"" + Path.Combine(dir, "BankCustomerApp.exe") + "\""))
+			{
+				for (int i = 0; i < 60 && !(File.Exists(log) && ReadShared(log).Contains("User selected")); i++)
+					Thread.Sleep(500);
+				app.Kill();
+			}
+			Assert.Contains("App starting", ReadShared(log));
+			Assert.Contains("User selected 'Becker, Tom.", ReadShared(log));
+		}
+
+		[Fact]
+		public void GlobalsListsTheCustomersByLastThenFirstName()
+		{
+			Assert.Equal(Schema, BusinessTierTests.Join(Globals.BTCustomers.Get()));
+			BankCustomer khan = (BankCustomer)Globals.BTCustomers.Get()[1];
+			Assert.Equal(103, khan.CustomerID);
+			Assert.Equal(12000.50m, khan.Balance);
+		}
+
+		[Fact]
+		public void SelectingShowsTheCustomerAndExitCloses()
+		{
+			CultureInfo.CurrentCulture = new CultureInfo("en-US");
+			Form1 form = new Form1();
+			form.Show();
+			ListBox list = (ListBox)form.Controls["lstCustomers"];
+			list.SelectedIndex = 2;
+			Application.DoEvents();
+			Assert.Equal("101", form.Controls["txtCID"].Text);
+			Assert.Equal("Maria", form.Controls["txtFirstName"].Text);
+			Assert.Equal("Lopez", form.Controls["txtLastName"].Text);
+			Assert.Equal("$2,500.00", form.Controls["txtBalance"].Text);
+
+			form.Menu.MenuItems[0].MenuItems[6].PerformClick();
+			Assert.True(form.IsDisposed);
+		}
+
+		[Fact]
+		public void DeleteRemovesExactlyTheMatchingRowOnce()
+		{
+			BankCustomer smith = new BankCustomer(0, "Anna", "Smith");
+			Globals.BTCustomers.Delete(smith);
+			try
+			{
+				Assert.Equal(Schema.Replace("Smith, Anna|", ""), BusinessTierTests.Join(Globals.BTCustomers.Get()));
+				Exception e = Assert.Throws<ApplicationException>(() => Globals.BTCustomers.Delete(smith));
+				Assert.Equal("Delete failed?!", e.Message);
+			}
+			finally
+			{
+				Sales("Insert Into Customers (CID, FirstName, LastName, AcctBalance) Values (105, @F, @L, 800);", "Anna", "Smith");
+			}
+		}
+
+		[Fact]
+		public void DataAccessErrorsReachTheCaller()
+		{
+			DataAccess sales = new DataAccess("Server=localhost;Database=Sales;Integrated Security=SSPI");
+			Assert.Throws<SqlException>(() => sales.Retrieve("Select * From NoSuchTable;"));
+			DataAccess nowhere = new DataAccess("Server=localhost,1;Database=Sales;Integrated Security=SSPI;Connect Timeout=2");
+			Assert.Throws<SqlException>(() => nowhere.Retrieve("Select * From Customers;"));
+		}
+
+		static string ReadShared(string path)
+		{
+			using (StreamReader reader = new StreamReader(new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
+				return reader.ReadToEnd();
+		}
+
+		static void Sales(string sql, string first, string last)
+		{
+			using (SqlConnection conn = new SqlConnection("Server=localhost;Database=Sales;Integrated Security=SSPI"))
+			using (SqlCommand cmd = new SqlCommand(sql, conn))
+			{
+				cmd.Parameters.AddWithValue("@F", first);
+				cmd.Parameters.AddWithValue("@L", last);
+				conn.Open();
+				cmd.ExecuteNonQuery();
+			}
+		}
+	}
+}
