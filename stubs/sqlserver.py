@@ -108,17 +108,17 @@ class Sales:
 		self.db = sqlite3.connect(":memory:", isolation_level=None, check_same_thread=False)
 		with open(SCRIPT, encoding="utf-8") as script:
 			self.db.executescript(script.read())
+		self.types = dict(self.db.execute(
+			"Select lower(p.name), lower(p.type) From sqlite_master m Join pragma_table_info(m.name) p Where m.type = 'table'"))
 		self.lock = threading.Lock()
 
 	def run(self, sql, params):
 		with self.lock:
 			cursor = self.db.execute(sql, params)
 			rows = cursor.fetchall()
-			types = dict(self.db.execute(
-				"Select lower(p.name), lower(p.type) From sqlite_master m Join pragma_table_info(m.name) p Where m.type = 'table'"))
 		if cursor.description is None:
 			return done(0x10 if cursor.rowcount >= 0 else 0, 0xC4, max(cursor.rowcount, 0))
-		kinds = [types.get(column[0].lower(), "nvarchar") for column in cursor.description]
+		kinds = [self.types.get(column[0].lower(), "nvarchar") for column in cursor.description]
 		result = struct.pack("<BH", 0x81, len(kinds))
 		for column, kind in zip(cursor.description, kinds):
 			result += struct.pack("<IH", 0, 0x0001) + type_info(kind) + b_varchar(column[0])

@@ -17,6 +17,7 @@ namespace BankCustomerApp.Tests
 	/// </summary>
 	public class SalesTests
 	{
+		const string Connection = "Server=localhost;Database=Sales;Integrated Security=SSPI";
 		const string Schema = "Becker, Tom|Khan, Aisha|Lopez, Maria|O'Brien, Sean|Smith, Anna|Smith, James";
 
 		[Fact]
@@ -31,8 +32,9 @@ namespace BankCustomerApp.Tests
 					Thread.Sleep(500);
 				app.Kill();
 			}
-			Assert.Contains("App starting", ReadShared(log));
-			Assert.Contains("User selected 'Becker, Tom.", ReadShared(log));
+			string trace = ReadShared(log);
+			Assert.Contains("App starting", trace);
+			Assert.Contains("User selected 'Becker, Tom.", trace);
 		}
 
 		[Fact]
@@ -75,16 +77,18 @@ namespace BankCustomerApp.Tests
 			}
 			finally
 			{
-				Sales("Insert Into Customers (CID, FirstName, LastName, AcctBalance) Values (105, @F, @L, 800);", "Anna", "Smith");
+				// DataAccess.Delete runs any parameterised command that changes exactly one row.
+				new DataAccess(Connection).Delete("Insert Into Customers (CID, FirstName, LastName, AcctBalance) Values (105, @F, @L, 800);",
+					new string[] { "@F", "@L" }, new object[] { "Anna", "Smith" });
 			}
 		}
 
 		[Fact]
 		public void DataAccessErrorsReachTheCaller()
 		{
-			DataAccess sales = new DataAccess("Server=localhost;Database=Sales;Integrated Security=SSPI");
+			DataAccess sales = new DataAccess(Connection);
 			Assert.Throws<SqlException>(() => sales.Retrieve("Select * From NoSuchTable;"));
-			DataAccess nowhere = new DataAccess("Server=localhost,1;Database=Sales;Integrated Security=SSPI;Connect Timeout=2");
+			DataAccess nowhere = new DataAccess(Connection.Replace("localhost", "localhost,1") + ";Connect Timeout=2");
 			Assert.Throws<SqlException>(() => nowhere.Retrieve("Select * From Customers;"));
 		}
 
@@ -92,18 +96,6 @@ namespace BankCustomerApp.Tests
 		{
 			using (StreamReader reader = new StreamReader(new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
 				return reader.ReadToEnd();
-		}
-
-		static void Sales(string sql, string first, string last)
-		{
-			using (SqlConnection conn = new SqlConnection("Server=localhost;Database=Sales;Integrated Security=SSPI"))
-			using (SqlCommand cmd = new SqlCommand(sql, conn))
-			{
-				cmd.Parameters.AddWithValue("@F", first);
-				cmd.Parameters.AddWithValue("@L", last);
-				conn.Open();
-				cmd.ExecuteNonQuery();
-			}
 		}
 	}
 }
