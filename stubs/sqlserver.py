@@ -93,12 +93,17 @@ def sp_executesql(payload):
 	while pos < len(payload):
 		name = payload[pos + 1:pos + 1 + 2 * payload[pos]].decode("utf-16-le")
 		pos += 2 + 2 * payload[pos]
-		if payload[pos] != 0xE7:
-			raise ValueError("this stand-in takes nvarchar parameters only")
-		length = struct.unpack("<H", payload[pos + 8:pos + 10])[0]
-		pos += 10
-		value = None if length == 0xFFFF else payload[pos:pos + length].decode("utf-16-le")
-		pos += 0 if length == 0xFFFF else length
+		if payload[pos] == 0x26:  # INTN: max length, then length and value
+			length = payload[pos + 2]
+			value = int.from_bytes(payload[pos + 3:pos + 3 + length], "little", signed=True) if length else None
+			pos += 3 + length
+		elif payload[pos] == 0xE7:  # NVARCHAR: max length and collation, then length and value
+			length = struct.unpack("<H", payload[pos + 8:pos + 10])[0]
+			pos += 10
+			value = None if length == 0xFFFF else payload[pos:pos + length].decode("utf-16-le")
+			pos += 0 if length == 0xFFFF else length
+		else:
+			raise ValueError("this stand-in takes nvarchar and int parameters only")
 		values.append((name, value))
 	return values[0][1], {name.lstrip("@"): value for name, value in values[2:]}
 

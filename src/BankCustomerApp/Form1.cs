@@ -339,7 +339,9 @@ namespace BankCustomerApp
 		private void resetGUI()
 		{
 			// Clearing first makes the list reread the reordered or shrunk ArrayList. Assigning
-			// the same reference again does not refresh it.
+			// the same reference again does not refresh it. The ArrayList raises no change events,
+			// so the binding's position is refreshed too, or it may lie past a shrunk list's end.
+			((CurrencyManager)BindingContext[Globals.Customers]).Refresh();
 			lstCustomers.DataSource = null;
 			lstCustomers.DataSource = Globals.Customers;
 			
@@ -386,10 +388,10 @@ namespace BankCustomerApp
 			}
 
 			// The database row goes first. If Delete throws, the customer stays in the in-memory
-			// list.
+			// list. The list drops the selected entry itself, since Equals matches by names alone.
 			Globals.BTCustomers.Delete(cust);
 
-            Globals.Customers.Remove(cust);
+            Globals.Customers.RemoveAt(lstCustomers.SelectedIndex);
             resetGUI();
 
             MessageBox.Show("Deleted!");

@@ -118,8 +118,8 @@ namespace BusinessTier
 			{
 				// We know objects are not null and are the same type, so do a comparison.
 				BankCustomer that = (BankCustomer)obj;
-				// Equality ignores CustomerID and balance. ArrayList.Remove relies on this, so it
-				// removes the first customer with matching names.
+				// Equality ignores CustomerID and balance, so ArrayList.Remove removes the first
+				// customer with matching names.
 				return this.FirstName.Equals(that.FirstName) && this.LastName.Equals(that.LastName);
 			}
 		}

@@ -65,12 +65,12 @@ namespace BusinessTier
 
 		public void Delete(BankCustomer bc)
 		{
-			string sql = "Delete from Customers where FirstName=@FirstName and LastName=@LastName;";
-			// Rows are matched by first and last name, not CID. The names are passed as
-			// parameters.
+			string sql = "Delete from Customers where CID=@CID and FirstName=@FirstName and LastName=@LastName;";
+			// The CID keeps a customer who shares another's name from deleting both rows. The
+			// values are passed as parameters.
 			dataStore.Delete(sql,
-				            new string[] { "@FirstName", "@LastName" },
-				            new object[] { bc.FirstName, bc.LastName });
+				            new string[] { "@CID", "@FirstName", "@LastName" },
+				            new object[] { bc.CustomerID, bc.FirstName, bc.LastName });
 		}
 
 	}

@@ -1,9 +1,11 @@
 using System;
+using System.Collections;
 using System.Data;
 using System.Data.SqlClient;
 using System.Diagnostics;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
 using BusinessTier;
@@ -65,22 +67,29 @@ namespace BankCustomerApp.Tests
 		}
 
 		[Fact]
-		public void DeleteRemovesExactlyTheMatchingRowOnce()
+		public void DeleteRemovesOnlyTheSelectedCustomersRowOnce()
 		{
-			BankCustomer smith = new BankCustomer(0, "Anna", "Smith");
-			Globals.BTCustomers.Delete(smith);
-			try
-			{
-				Assert.Equal(Schema.Replace("Smith, Anna|", ""), BusinessTierTests.Join(Globals.BTCustomers.Get()));
-				Exception e = Assert.Throws<ApplicationException>(() => Globals.BTCustomers.Delete(smith));
-				Assert.Equal("Delete failed?!", e.Message);
-			}
-			finally
-			{
-				// DataAccess.Delete runs any parameterised command that changes exactly one row.
-				new DataAccess(Connection).Delete("Insert Into Customers (CID, FirstName, LastName, AcctBalance) Values (105, @F, @L, 800);",
-					new string[] { "@F", "@L" }, new object[] { "Anna", "Smith" });
-			}
+			ArrayList customers = Globals.Customers;
+			// DataAccess.Delete runs any parameterised command that changes exactly one row: here it
+			// adds a second Anna Smith, whose delete must leave the first one in place.
+			new DataAccess(Connection).Delete("Insert Into Customers (CID, FirstName, LastName, AcctBalance) Values (107, @F, @L, 50);",
+				new string[] { "@F", "@L" }, new object[] { "Anna", "Smith" });
+			BankCustomer twin = new BankCustomer(107, "Anna", "Smith", 50m);
+			customers.Add(twin);
+			Form1 form = new Form1();
+			form.Show();
+			((ListBox)form.Controls["lstCustomers"]).SelectedIndex = customers.Count - 1;
+			// The timer closes the "Deleted!" box, which waits for the user.
+			System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 200 };
+			timer.Tick += (sender, args) => Application.OpenForms.Cast<Form>().Where(f => f != form).ToList().ForEach(f => f.Close());
+			timer.Start();
+			form.Menu.MenuItems[0].MenuItems[4].PerformClick();
+			timer.Stop();
+			form.Close();
+			Assert.Equal(Schema, BusinessTierTests.Join(customers));
+			Assert.Equal(Schema, BusinessTierTests.Join(Globals.BTCustomers.Get()));
+			Exception e = Assert.Throws<ApplicationException>(() => Globals.BTCustomers.Delete(twin));
+			Assert.Equal("Delete failed?!", e.Message);
 		}
 
 		[Fact]
