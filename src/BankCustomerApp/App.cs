@@ -33,6 +33,8 @@ namespace BankCustomerApp
 					Trace.Listeners.Add(listener);
 					Trace.WriteLine("App starting: " + DateTime.Now);
 				}
+				else
+					writer.Close();
 
 				// Go for it.
 				Application.Run(new Form1());
