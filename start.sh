@@ -7,4 +7,4 @@ source stubs/hosts.sh
 dotnet build src/BankCustomerApp/BankCustomerApp.csproj -nologo -v q
 cd src/BankCustomerApp/bin/Debug/net48
 if [ -n "$DISPLAY" ]; then exec mono BankCustomerApp.exe; fi
-exec xvfb-run -a -s "-screen 0 1024x768x24" mono BankCustomerApp.exe
+exec xvfb-run -a -s "-screen 0 1024x768x24 -noreset" mono BankCustomerApp.exe

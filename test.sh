@@ -14,4 +14,6 @@ fi
 # The tests expect the customers of db/Sales.sql: a fresh stand-in server loads them anew.
 pkill -f stubs/sqlserver.py && sleep 1
 source stubs/hosts.sh
-xvfb-run -a dotnet test
+# -noreset: Windows Forms under Mono connects, disconnects and connects again, and a server that
+# resets when its last client leaves can refuse the second connection.
+xvfb-run -a -s "-screen 0 1024x768x24 -noreset" dotnet test
